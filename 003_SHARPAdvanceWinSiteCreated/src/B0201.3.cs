@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using SHARP.Advance.Win.Common;
-using SHARP.Advance.Win.DB;
 using System.Reflection;
 using System.IO;
 using System.Data;

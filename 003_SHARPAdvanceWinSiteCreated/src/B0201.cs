@@ -33,18 +33,18 @@ namespace SHARP.Advance.Win.SiteCreated
 		{
 			get
 			{
-				return _siteFolderName;
+				return siteFolderName;
 			}
 			set
 			{
-				_siteFolderName = value;
+				siteFolderName = value;
 			}
 		}
 		/// <summary>
 		/// This starts as an empty string rather than null, so it is safe to concatenate before the
 		/// value is set.
 		/// </summary>
-		private string _siteFolderName = "";
+		private string siteFolderName = "";
 		#endregion
 
 		#region LayoutRatternId プロパティ

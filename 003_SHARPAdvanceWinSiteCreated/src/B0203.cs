@@ -331,7 +331,7 @@ namespace SHARP.Advance.Win.SiteCreated
 						utf8Pass			= SITE_PASS + SiteFolderName + TMP_PASS + @"\" + UTF8_FILEPASS;
 						if ( File.Exists( utf8Pass ) ) 
 						{
-							stockReader = new StreamReader( fReader, Encoding.GetEncoding( 932 ) );
+							stockReader = new StreamReader( fReader );
 						} 
 						else 
 						{

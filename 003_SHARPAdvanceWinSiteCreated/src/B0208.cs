@@ -265,10 +265,10 @@ namespace SHARP.Advance.Win.SiteCreated
 						cartOrderRow[COLUMN_ITEM_EXPLANATION] = textConverter.TextConvert(arrBuf[8]);
 
 						// 表示形式
-						if(!textConverter.ResolutionInputTypeCheck(textConverter.TextConvert(arrBuf[9])))
+						if(textConverter.ResolutionInputTypeCheck(textConverter.TextConvert(arrBuf[9])))
 						{
 							// The display format is stored only when ResolutionInputTypeCheck
-							// returns false; a true result stops the read with an input check
+							// returns true; a false result stops the read with an input check
 							// error.
 							cartOrderRow[COLUMN_DISP_FORM] = textConverter.TextConvert(arrBuf[9]);
 						}

@@ -408,7 +408,7 @@ namespace SHARP.Advance.Win.SiteCreated
                     else
                     {
                         // 入力項目の数値の大きさをチェック
-                        if (textConverter.ResolutionDecimalCheck(decimal.Parse(data[7])))
+                        if (!textConverter.ResolutionDecimalCheck(decimal.Parse(data[7])))
                         {
                             // 決済方法名ファイル入力値数値がdecimal範囲を超えていた場合
                             lock (this)
@@ -430,7 +430,7 @@ namespace SHARP.Advance.Win.SiteCreated
                     else
                     {
                         // 入力項目の数値の大きさをチェック
-                        if (textConverter.ResolutionDecimalCheck(decimal.Parse(data[8])))
+                        if (!textConverter.ResolutionDecimalCheck(decimal.Parse(data[8])))
                         {
                             // 決済方法名ファイル入力値数値がdecimal範囲を超えていた場合
                             lock (this)
@@ -452,7 +452,7 @@ namespace SHARP.Advance.Win.SiteCreated
                     else
                     {
                         // 入力項目の数値の大きさをチェック
-                        if (textConverter.ResolutionDecimalCheck(decimal.Parse(data[9])))
+                        if (!textConverter.ResolutionDecimalCheck(decimal.Parse(data[9])))
                         {
                             // 決済方法名ファイル入力値数値がdecimal範囲を超えていた場合
                             lock (this)
@@ -474,7 +474,7 @@ namespace SHARP.Advance.Win.SiteCreated
                     else
                     {
                         // 入力項目の数値の大きさをチェック
-                        if (textConverter.ResolutionDecimalCheck(decimal.Parse(data[10])))
+                        if (!textConverter.ResolutionDecimalCheck(decimal.Parse(data[10])))
                         {
                             // 決済方法名ファイル入力値数値がdecimal範囲を超えていた場合
                             lock (this)
@@ -496,7 +496,7 @@ namespace SHARP.Advance.Win.SiteCreated
                     else
                     {
                         // 入力項目の数値の大きさをチェック
-                        if (textConverter.ResolutionDecimalCheck(decimal.Parse(data[11])))
+                        if (!textConverter.ResolutionDecimalCheck(decimal.Parse(data[11])))
                         {
                             // 決済方法名ファイル入力値数値がdecimal範囲を超えていた場合
                             lock (this)
@@ -518,7 +518,7 @@ namespace SHARP.Advance.Win.SiteCreated
                     else
                     {
                         // 入力項目の数値の大きさをチェック
-                        if (textConverter.ResolutionDecimalCheck(decimal.Parse(data[12])))
+                        if (!textConverter.ResolutionDecimalCheck(decimal.Parse(data[12])))
                         {
                             // 決済方法名ファイル入力値数値がdecimal範囲を超えていた場合
                             lock (this)
@@ -540,7 +540,7 @@ namespace SHARP.Advance.Win.SiteCreated
                     else
                     {
                         // 入力項目の数値の大きさをチェック
-                        if (textConverter.ResolutionDecimalCheck(decimal.Parse(data[13])))
+                        if (!textConverter.ResolutionDecimalCheck(decimal.Parse(data[13])))
                         {
                             // 決済方法名ファイル入力値数値がdecimal範囲を超えていた場合
                             lock (this)
@@ -562,7 +562,7 @@ namespace SHARP.Advance.Win.SiteCreated
                     else
                     {
                         // 入力項目の数値の大きさをチェック
-                        if (textConverter.ResolutionDecimalCheck(decimal.Parse(data[14])))
+                        if (!textConverter.ResolutionDecimalCheck(decimal.Parse(data[14])))
                         {
                             // 決済方法名ファイル入力値数値がdecimal範囲を超えていた場合
                             lock (this)
@@ -584,7 +584,7 @@ namespace SHARP.Advance.Win.SiteCreated
                     else
                     {
                         // 入力項目の数値の大きさをチェック
-                        if (textConverter.ResolutionDecimalCheck(decimal.Parse(data[15])))
+                        if (!textConverter.ResolutionDecimalCheck(decimal.Parse(data[15])))
                         {
                             // 決済方法名ファイル入力値数値がdecimal範囲を超えていた場合
                             lock (this)
@@ -606,7 +606,7 @@ namespace SHARP.Advance.Win.SiteCreated
                     else
                     {
                         // 入力項目の数値の大きさをチェック
-                        if (textConverter.ResolutionDecimalCheck(decimal.Parse(data[16])))
+                        if (!textConverter.ResolutionDecimalCheck(decimal.Parse(data[16])))
                         {
                             // 決済方法名ファイル入力値数値がdecimal範囲を超えていた場合
                             lock (this)
@@ -628,7 +628,7 @@ namespace SHARP.Advance.Win.SiteCreated
                     else
                     {
                         // 入力項目の数値の大きさをチェック
-                        if (textConverter.ResolutionDecimalCheck(decimal.Parse(data[17])))
+                        if (!textConverter.ResolutionDecimalCheck(decimal.Parse(data[17])))
                         {
                             // 決済方法名ファイル入力値数値がdecimal範囲を超えていた場合
                             lock (this)
@@ -650,7 +650,7 @@ namespace SHARP.Advance.Win.SiteCreated
                     else
                     {
                         // 入力項目の数値の大きさをチェック
-                        if (textConverter.ResolutionDecimalCheck(decimal.Parse(data[18])))
+                        if (!textConverter.ResolutionDecimalCheck(decimal.Parse(data[18])))
                         {
                             // 決済方法名ファイル入力値数値がdecimal範囲を超えていた場合
                             lock (this)
@@ -672,7 +672,7 @@ namespace SHARP.Advance.Win.SiteCreated
                     else
                     {
                         // 入力項目の数値の大きさをチェック
-                        if (textConverter.ResolutionDecimalCheck(decimal.Parse(data[19])))
+                        if (!textConverter.ResolutionDecimalCheck(decimal.Parse(data[19])))
                         {
                             // 決済方法名ファイル入力値数値がdecimal範囲を超えていた場合
                             lock (this)
@@ -694,7 +694,7 @@ namespace SHARP.Advance.Win.SiteCreated
                     else
                     {
                         // 入力項目の数値の大きさをチェック
-                        if (textConverter.ResolutionDecimalCheck(decimal.Parse(data[20])))
+                        if (!textConverter.ResolutionDecimalCheck(decimal.Parse(data[20])))
                         {
                             // 決済方法名ファイル入力値数値がdecimal範囲を超えていた場合
                             lock (this)

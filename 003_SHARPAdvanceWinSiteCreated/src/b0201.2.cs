@@ -85,7 +85,7 @@ namespace SHARP.Advance.Win.SiteCreated
 			#endregion
 			// EndCheck is a second gate after each step. It stops the chain when the flags say the
 			// task should end, even if this step itself succeeded.
-			if( EndCheck( "B0201SiteDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201SiteDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -128,7 +128,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201CartDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201CartDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -169,7 +169,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201OrderMailDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201OrderMailDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -210,7 +210,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201TaxDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201TaxDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -251,7 +251,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201CarriageDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201CarriageDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -296,7 +296,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201LayoutDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201LayoutDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -337,7 +337,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201LayoutHeaderDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201LayoutHeaderDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -378,7 +378,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201LayoutMainDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201LayoutMainDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -419,7 +419,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201LayoutWMenuDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201LayoutWMenuDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				// When this check fails, the thread returns without calling ControlUpdata.
 				return;
@@ -461,7 +461,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201LayoutHMenu1DataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201LayoutHMenu1DataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -503,7 +503,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201LayoutHMenu2DataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201LayoutHMenu2DataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -543,7 +543,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201LayoutPartsDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201LayoutPartsDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -600,7 +600,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201LayoutFooterDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201LayoutFooterDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				// When this check fails, the thread returns without calling ControlUpdata.
 				return;
@@ -642,7 +642,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201PageDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201PageDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -683,7 +683,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201PageFreeDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201PageFreeDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -724,7 +724,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201PageInquiryDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201PageInquiryDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -764,7 +764,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201PageItemInquiryDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201PageItemInquiryDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -804,7 +804,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201PageItemSaleDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201PageItemSaleDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -844,7 +844,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201PageOutsideLinkDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201PageOutsideLinkDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -885,7 +885,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201PartsItemDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201PartsItemDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -926,7 +926,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201PartsItemInquiryDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201PartsItemInquiryDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -966,7 +966,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201PageItemSaleViewDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201PageItemSaleViewDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -1006,7 +1006,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201PageItemInquiryViewDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201PageItemInquiryViewDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -1048,7 +1048,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201ModuleItemListDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201ModuleItemListDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -1088,7 +1088,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201ModuleCategoryLinkDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201ModuleCategoryLinkDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -1128,7 +1128,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201ModulePageLinkDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201ModulePageLinkDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -1168,7 +1168,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201ModulePickupItemDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201ModulePickupItemDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -1208,7 +1208,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201ModuleProfileDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201ModuleProfileDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -1248,7 +1248,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201ModduleSlideshowDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201ModduleSlideshowDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -1288,7 +1288,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201ModuleUserAuthDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201ModuleUserAuthDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -1331,7 +1331,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201ItemDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201ItemDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -1372,7 +1372,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201ItemFreeDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201ItemFreeDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -1413,7 +1413,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201ItemVariationDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201ItemVariationDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -1456,7 +1456,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201ModuleBlogDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201ModuleBlogDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -1499,7 +1499,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201ServerDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201ServerDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -1540,7 +1540,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				}
 			}
 			#endregion
-			if( EndCheck( "B0201StyleSheetDataAccess" ) != true ) // 共通処理：TaskErrorチェック
+			if( EndCheck( "B0201StyleSheetDataAccess" ) ) // 共通処理：TaskErrorチェック
 			{
 				ControlUpdata( control, progressValue, 0, resultMessag, RESOLUTION_RESULT_MESSAG_FAILURE );
 				return;
@@ -1565,7 +1565,7 @@ namespace SHARP.Advance.Win.SiteCreated
 				{
 					// File.Create makes the file, or truncates it to zero length if it already
 					// exists. Only the file's existence matters, so nothing is written to it.
-					FileStream fs = File.Create( SITE_PASS + siteFolderName + @"\local\emulateIE7" );
+					FileStream fs = File.Create( ( SITE_PASS + siteFolderName + @"\local\emulateIE7" ).Replace( '\\', Path.DirectorySeparatorChar ) );
 					try
 					{
 						if( fs != null )

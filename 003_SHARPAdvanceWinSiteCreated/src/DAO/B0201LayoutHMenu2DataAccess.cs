@@ -4,7 +4,6 @@ using System.Data;
 using System.IO;
 using System.Data.OleDb;
 using SHARP.Advance.Win.Common;
-using SHARP.Advance.Win.SiteCreated.Model;
 
 namespace SHARP.Advance.Win.SiteCreated.DAO
 {
