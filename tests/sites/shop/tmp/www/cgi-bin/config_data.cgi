@@ -1,0 +1,1 @@
+$_CONFIG_site_version = '1.60.9';

@@ -1,0 +1,2 @@
+A001	1	Taro	Good	Tasty
+A001	2	Hanako	Fine	OK

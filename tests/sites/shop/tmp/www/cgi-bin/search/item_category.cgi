@@ -1,0 +1,2 @@
+1	Food
+2	Books

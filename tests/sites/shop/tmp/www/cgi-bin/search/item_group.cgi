@@ -1,0 +1,2 @@
+1	Snacks	1
+2	Novels	2
