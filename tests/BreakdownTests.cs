@@ -1,8 +1,11 @@
 extern alias app;
 using System;
 using System.IO;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using app::SHARP.Advance.Win.SiteCreated;
+using app::SHARP.Advance.Win.Common;
 using Xunit;
 
 namespace SHARP.Advance.Win.Tests
@@ -57,6 +60,102 @@ namespace SHARP.Advance.Win.Tests
 
             Assert.True(File.Exists(Path.Combine(site, "local", "img", "logo.gif")));
             Assert.True(File.Exists(Path.Combine(site, "local", "doc", "guide.txt")));
+        }
+    
+
+        [Fact]
+        public void FailedPerlTaskShowsFailureAndRunsNoLaterStep()
+        {
+            TestEnvironment.FreshDatabase();
+            string site = TestEnvironment.CopySite("shop");
+            Directory.Delete(Path.Combine(site, "tmp", "www"), true);
+
+            Assert.Equal(B0201.RESOLUTION_RESULT_MESSAG_FAILURE, RunBreakdown("shop"));
+
+            Thread.Sleep(1000);
+            Assert.Equal(0L, TestEnvironment.Count("DT_SITE", SiteId));
+            Assert.False(Directory.Exists(Path.Combine(site, "local", "img")));
+        }
+
+        [Theory]
+        [InlineData("tmp/www/cgi-bin/search/item_category.cgi", "DT_ITEM_CATEGORY")]
+        [InlineData("tmp/dt_page.dat", "DT_PAGE")]
+        public void LineWithWrongFieldCountFailsTheRunAndWritesNothingFromItsFile(string file, string table)
+        {
+            TestEnvironment.FreshDatabase();
+            string site = TestEnvironment.CopySite("shop");
+            File.AppendAllText(Path.Combine(site, file), "9\tone field too many\textra\r\n");
+
+            Assert.Equal(B0201.RESOLUTION_RESULT_MESSAG_FAILURE, RunBreakdown("shop"));
+            Assert.Equal(0L, TestEnvironment.Count(table, SiteId));
+        }
+
+        private static B0213 TextConverter()
+        {
+            Directory.SetCurrentDirectory(TestEnvironment.SysPath);
+            B0213 converter = new B0213(TestEnvironment.SysPath);
+            converter.ReadTextCinvert();
+            return converter;
+        }
+
+        [Fact]
+        public void PaymentAndOrderFormMastersRejectInvalidValues()
+        {
+            TestEnvironment.FreshDatabase();
+            string site = TestEnvironment.CopySite("shop");
+            string search = Path.Combine(site, "tmp", "www", "cgi-bin", "search");
+            File.WriteAllText(Path.Combine(search, "item_payment.cgi"), "3\tCard\t1\t3\t0\t\t1\t-1\t\t\t\t\t\t\t\t\t\t\t\t\t\r\n");
+            File.WriteAllText(Path.Combine(search, "item_order_form.cgi"), "3\tMemo\t0\t1\t0\t0\t3\t1\tFree text\tT\t\r\n");
+            B0213 converter = TextConverter();
+
+            Assert.Throws<AdvanceException>(() => new B0211(TestEnvironment.SysPath, SiteId, "create", "shop", "/cgi-bin", converter).Run());
+            Assert.Throws<AdvanceException>(() => new B0208(TestEnvironment.SysPath, SiteId, "create", "shop", "/cgi-bin", converter).Run());
+            Assert.Equal(0L, TestEnvironment.Count("DT_CART_SETTLE_PROCEDURE", SiteId));
+            Assert.Equal(0L, TestEnvironment.Count("DT_CART_ORDER", SiteId));
+        }
+
+        [Fact]
+        public void PartsStockOfUtf8SiteIsReadAsUtf8()
+        {
+            TestEnvironment.FreshDatabase();
+            string site = TestEnvironment.CopySite("shop");
+            File.WriteAllText(Path.Combine(site, "tmp", "UTF-8.dat"), "");
+            File.WriteAllText(Path.Combine(site, "tmp", "www", "parts_stock", "parts_stock_1.stk"), "<p>お知らせ</p>", new UTF8Encoding(false));
+
+            new B0203(TestEnvironment.SysPath, SiteId, "create", "shop", "/cgi-bin", TextConverter()).Run();
+
+            Assert.Equal("<p>お知らせ</p>", ((string)TestEnvironment.Scalar("SELECT PART_DOC FROM DT_PARTS WHERE SITE_ID = 7 AND PARTS_ID = 1")).Trim());
+        }
+
+        [Theory]
+        [InlineData("$_CONFIG_site_version = '1.60.9';", true)]
+        [InlineData("$_CONFIG_site_version = '1.0.1';", true)]
+        [InlineData("$_CONFIG_site_version = '1.60.10';", false)]
+        [InlineData("$_CONFIG_site_version = '1.1.0';", false)]
+        [InlineData("$_CONFIG_site_name = 'shop';", false)]
+        public void SiteVersionCheckAcceptsListedVersionsUpToTheToolsOwn(string line, bool accepted)
+        {
+            TestEnvironment.FreshDatabase();
+            string config = Path.GetTempFileName();
+            File.WriteAllText(config, "#!/usr/bin/perl\n" + line + "\n");
+
+            Assert.Equal(accepted, B0201.SiteVersionCheck(config));
+        }
+
+        [Fact]
+        public void TextConvertTurnsEscapesIntoLineBreaksAndTabs()
+        {
+            Assert.Equal("a" + Environment.NewLine + "b\tc", TextConverter().TextConvert(@"a\nb\tc"));
+        }
+
+        [Fact]
+        public void ConvBooleanIsFalseOnlyForZeroAndThrowsOnText()
+        {
+            B0213 converter = TextConverter();
+            Assert.False(converter.ConvBoolean("0"));
+            Assert.True(converter.ConvBoolean("1"));
+            Assert.True(converter.ConvBoolean("-1"));
+            Assert.Throws<FormatException>(() => converter.ConvBoolean("yes"));
         }
     }
 }
