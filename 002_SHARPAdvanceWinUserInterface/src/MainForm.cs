@@ -71,6 +71,7 @@ namespace SHARP.Advance.Win.UserInterface
                     box.Dock = DockStyle.Fill;
                     box.Text = text.ToString();
                     form.Controls.Add(box);
+                    form.Shown += delegate { box.Select(0, 0); };
                     form.ShowDialog(this);
                 }
             }
@@ -86,7 +87,7 @@ namespace SHARP.Advance.Win.UserInterface
         /// </summary>
         private void StartResolution()
         {
-            string executablePath = Path.GetDirectoryName(Application.ExecutablePath) + "\\";
+            string executablePath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + "\\";
             string configDataCgi = executablePath + B0201.SITE_PASS + AdvanceProperties.SiteFolderName + @"\tmp\www\cgi-bin\config_data.cgi";
             progressBar.Value = 0;
             if (!B0201.SiteVersionCheck(configDataCgi))

@@ -12,31 +12,16 @@ namespace System.Data.OleDb
 {
     public enum OleDbType
     {
-        Boolean = 11,
-        Currency = 6,
-        Date = 7,
-        Decimal = 14,
         Integer = 3,
-        VarWChar = 202,
     }
 
+    /// <summary>A value bound to the next "?" placeholder; the name is only a label, as with OleDb.</summary>
     public sealed class OleDbParameter
     {
         public OleDbParameter(string name, object value)
         {
-            ParameterName = name;
             Value = value;
         }
-
-        public OleDbParameter(string name, OleDbType type)
-        {
-            ParameterName = name;
-            OleDbType = type;
-        }
-
-        public string ParameterName { get; set; }
-
-        public OleDbType OleDbType { get; set; }
 
         public object Value { get; set; }
     }
@@ -53,7 +38,7 @@ namespace System.Data.OleDb
 
         public OleDbParameter Add(string name, OleDbType type)
         {
-            return Add(new OleDbParameter(name, type));
+            return Add(new OleDbParameter(name, null));
         }
 
         public void Clear()
