@@ -39,6 +39,7 @@ namespace SHARP.Advance.Win.UserInterface
             status.Height = 28;
             progressBar.SetBounds(4, 4, 200, 20);
             resultLabel.SetBounds(212, 8, 400, 20);
+            resultLabel.AutoSize = true;
             status.Controls.Add(progressBar);
             status.Controls.Add(resultLabel);
 
