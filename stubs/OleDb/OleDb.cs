@@ -52,7 +52,7 @@ namespace System.Data.OleDb
         }
     }
 
-    public sealed class OleDbConnection : IDisposable
+    public sealed class OleDbConnection
     {
         internal readonly SqliteConnection Inner;
 
@@ -79,11 +79,6 @@ namespace System.Data.OleDb
         public void Close()
         {
             Inner.Close();
-        }
-
-        public void Dispose()
-        {
-            Inner.Dispose();
         }
     }
 
