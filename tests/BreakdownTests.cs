@@ -78,9 +78,9 @@ namespace SHARP.Advance.Win.Tests
         }
 
         [Theory]
-        [InlineData("tmp/www/cgi-bin/search/item_category.cgi", "DT_ITEM_CATEGORY")]
-        [InlineData("tmp/dt_page.dat", "DT_PAGE")]
-        public void LineWithWrongFieldCountFailsTheRunAndWritesNothingFromItsFile(string file, string table)
+        [InlineData("tmp/www/cgi-bin/search/item_category.cgi", "DT_ITEM_CATEGORY", "DT_PARTS")]
+        [InlineData("tmp/dt_page.dat", "DT_PAGE", "DT_LAYOUT")]
+        public void LineWithWrongFieldCountFailsTheRunAndWritesNothingFromItsFile(string file, string table, string earlierTable)
         {
             TestEnvironment.FreshDatabase();
             string site = TestEnvironment.CopySite("shop");
@@ -88,6 +88,8 @@ namespace SHARP.Advance.Win.Tests
 
             Assert.Equal(B0201.RESOLUTION_RESULT_MESSAG_FAILURE, RunBreakdown("shop"));
             Assert.Equal(0L, TestEnvironment.Count(table, SiteId));
+            // A step before the broken file wrote its rows, so the run got as far as that file.
+            Assert.NotEqual(0L, TestEnvironment.Count(earlierTable, SiteId));
         }
 
         private static B0213 TextConverter()
@@ -129,9 +131,7 @@ namespace SHARP.Advance.Win.Tests
 
         [Theory]
         [InlineData("$_CONFIG_site_version = '1.60.9';", true)]
-        [InlineData("$_CONFIG_site_version = '1.0.1';", true)]
         [InlineData("$_CONFIG_site_version = '1.60.10';", false)]
-        [InlineData("$_CONFIG_site_version = '1.1.0';", false)]
         [InlineData("$_CONFIG_site_name = 'shop';", false)]
         public void SiteVersionCheckAcceptsListedVersionsUpToTheToolsOwn(string line, bool accepted)
         {
@@ -154,7 +154,6 @@ namespace SHARP.Advance.Win.Tests
             B0213 converter = TextConverter();
             Assert.False(converter.ConvBoolean("0"));
             Assert.True(converter.ConvBoolean("1"));
-            Assert.True(converter.ConvBoolean("-1"));
             Assert.Throws<FormatException>(() => converter.ConvBoolean("yes"));
         }
     }

@@ -105,6 +105,22 @@ namespace SHARP.Advance.Win.Tests
             Assert.Equal("#FFFF00", data.LinkCharBkColor);
         }
 
+        private static void ClickMenu(Form form, string text)
+        {
+            form.MainMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == text).PerformClick();
+        }
+
+        private static Label StatusOf(Form form)
+        {
+            return form.Controls.OfType<Panel>().Single().Controls.OfType<Label>().Single();
+        }
+
+        /// <summary>Waits until the status shows a breakdown's result or a message box was shown.</summary>
+        private void WaitForResult(Label status)
+        {
+            TestEnvironment.WaitFor(() => status.Text.StartsWith("分解") && status.Text != "分解中" || shown.Count > 0, 120);
+        }
+
         /// <summary>Clicks the main window's サイト分解 and returns the status text once it settles.</summary>
         private string BreakDownFromMainWindow(string version)
         {
@@ -113,9 +129,9 @@ namespace SHARP.Advance.Win.Tests
             using (MainForm form = new MainForm())
             {
                 form.Show();
-                ((MenuStrip)form.MainMenuStrip).Items.Cast<ToolStripItem>().Single(i => i.Text == "サイト分解").PerformClick();
-                Label status = form.Controls.OfType<Panel>().Single().Controls.OfType<Label>().Single();
-                TestEnvironment.WaitFor(() => status.Text.StartsWith("分解") && status.Text != "分解中" || shown.Count > 0, 120);
+                ClickMenu(form, "サイト分解");
+                Label status = StatusOf(form);
+                WaitForResult(status);
                 return status.Text;
             }
         }
@@ -135,6 +151,47 @@ namespace SHARP.Advance.Win.Tests
             Assert.NotEqual(B0201.RESOLUTION_RESULT_MESSAG_SUCCESS, BreakDownFromMainWindow("1.70.0"));
             Assert.Single(shown);
             Assert.Equal("Top", TestEnvironment.Scalar("SELECT TITLE FROM DT_PAGE WHERE SITE_ID = 7 AND PAGE_ID = 1"));
+        }
+
+        [Fact]
+        public void CancelDuringThePerlStepStopsTheRunAndALaterBreakdownSucceeds()
+        {
+            TestEnvironment.Execute("INSERT INTO DT_SERVER (SITE_ID, SSL_USE) VALUES (7, 0)");
+            string site = TestEnvironment.CopySite("shop");
+            string script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "make", "resolution", "resolution.pl");
+            string original = File.ReadAllText(script);
+            string finished = Path.Combine(site, "finished");
+            // A Perl step that lasts: it marks its start in the site folder, sleeps, then marks its end.
+            File.WriteAllText(script, "sub mark { open(my $f, '>', \"../site/$ARGV[1]/$_[0]\"); close($f); }\nmark('started'); sleep 3; mark('finished');\n");
+            try
+            {
+                using (MainForm form = new MainForm())
+                {
+                    form.Show();
+                    Label status = StatusOf(form);
+                    ClickMenu(form, "サイト分解");
+                    Assert.True(TestEnvironment.WaitFor(() => File.Exists(Path.Combine(site, "started")), 30));
+
+                    ClickMenu(form, "キャンセル");
+                    TestEnvironment.WaitFor(() => status.Text != "キャンセルしました。" || File.Exists(finished), 5);
+
+                    Assert.Equal("キャンセルしました。", status.Text);
+                    Assert.False(File.Exists(finished));
+                    foreach (string table in new[] { "DT_SITE", "DT_PARTS", "DT_PAGE" })
+                    {
+                        Assert.True(0L == TestEnvironment.Count(table, 7), table);
+                    }
+
+                    File.WriteAllText(script, original);
+                    ClickMenu(form, "サイト分解");
+                    WaitForResult(status);
+                    Assert.Equal(B0201.RESOLUTION_RESULT_MESSAG_SUCCESS, status.Text);
+                }
+            }
+            finally
+            {
+                File.WriteAllText(script, original);
+            }
         }
     }
 }
