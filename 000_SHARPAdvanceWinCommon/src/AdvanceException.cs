@@ -7,10 +7,12 @@ namespace SHARP.Advance.Win.Common
     /// </summary>
     public class AdvanceException : Exception
     {
+        /// <summary>メッセージを指定して例外を作ります。</summary>
         public AdvanceException(string message) : base(message)
         {
         }
 
+        /// <summary>メッセージと原因の例外を指定して例外を作ります。</summary>
         public AdvanceException(string message, Exception innerException) : base(message, innerException)
         {
         }

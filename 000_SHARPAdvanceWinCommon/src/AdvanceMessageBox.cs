@@ -20,11 +20,13 @@ namespace SHARP.Advance.Win.Common
             { UNKNOWN_ERROR_ID, new object[] { MessageBoxButtons.OK, MessageBoxIcon.Error, "予期しないエラーが発生しました。" } },
         };
 
+        /// <summary>メッセージIDのメッセージを表示し、押されたボタンを返します。</summary>
         public DialogResult Show(string messageId)
         {
             return Show(messageId, new string[0]);
         }
 
+        /// <summary>メッセージIDのメッセージを、%1、%2 … を args で置き換えて表示し、押されたボタンを返します。</summary>
         public DialogResult Show(string messageId, string[] args)
         {
             object[] message = messages[messageId];
@@ -36,6 +38,7 @@ namespace SHARP.Advance.Win.Common
             return MessageBox.Show(text, messageId, (MessageBoxButtons)message[0], (MessageBoxIcon)message[1]);
         }
 
+        /// <summary>予期しないエラーのメッセージを表示します。</summary>
         public DialogResult ShowUnKnownError()
         {
             return Show(UNKNOWN_ERROR_ID);

@@ -17,17 +17,22 @@ namespace SHARP.Advance.Win.Common
         /// <summary>出力元のクラス名</summary>
         private readonly string name;
 
+        /// <summary>出力元のクラスを指定してログ出力を作ります。</summary>
         public Logging(Type type)
         {
             name = type == null ? "" : type.FullName;
         }
 
+        /// <summary>デバッグ情報を出力します。</summary>
         public void Debug(object message) { Write("DEBUG", message); }
 
+        /// <summary>情報を出力します。</summary>
         public void Info(object message) { Write("INFO", message); }
 
+        /// <summary>警告を出力します。</summary>
         public void Warn(object message) { Write("WARN", message); }
 
+        /// <summary>エラーを出力します。</summary>
         public void Error(object message) { Write("ERROR", message); }
 
         private void Write(string level, object message)

@@ -23,6 +23,7 @@ namespace SHARP.Advance.Win.UserInterface
         /// <summary>実行中の分解</summary>
         private B0201 resolution;
 
+        /// <summary>メニューと、分解の進捗と結果を表示するステータスパネルを作ります。</summary>
         public MainForm()
         {
             Text = "SHARP Advance Win - " + AdvanceProperties.SiteFolderName;

@@ -39,14 +39,19 @@ namespace SHARP.Advance.Win.SiteCreated
 		/// <summary> 実行中の Perl プロセス </summary>
 		private Process process;
 
+		/// <summary> タスクID </summary>
 		public string TaskId { get; set; }
 
+		/// <summary> 実行する Perl スクリプトのパス </summary>
 		public string FilePath { get; set; }
 
+		/// <summary> 起動前に終了を待つタスクのID </summary>
 		public string EndWaitingId { get; set; }
 
+		/// <summary> サイトID </summary>
 		public int SiteId { get; set; }
 
+		/// <summary> 実行ファイルのフォルダ </summary>
 		public string ExecutablePath
 		{
 			get { return executablePath; }
@@ -59,12 +64,16 @@ namespace SHARP.Advance.Win.SiteCreated
 		/// <summary> 終了したか </summary>
 		public bool FlgEnd { get; set; }
 
+		/// <summary> Perl の標準出力 </summary>
 		public string StdoutString { get; set; }
 
+		/// <summary> Perl の標準エラー出力 </summary>
 		public string StderrString { get; set; }
 
+		/// <summary> Perl の終了コード </summary>
 		public int ExitCode { get; set; }
 
+		/// <summary> コンストラクタ </summary>
 		public B0102(string executablePath, int siteId, string siteCreateMode)
 		{
 			this.executablePath = executablePath;
@@ -75,6 +84,7 @@ namespace SHARP.Advance.Win.SiteCreated
 			log = new Logging(GetType());
 		}
 
+		/// <summary> サイトフォルダ名と SSL の使用を指定するコンストラクタ </summary>
 		public B0102(string executablePath, int siteId, string siteCreateMode, string siteFolderName, bool sslUse)
 			: this(executablePath, siteId, siteCreateMode)
 		{

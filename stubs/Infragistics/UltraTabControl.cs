@@ -20,8 +20,10 @@ namespace Infragistics.Win.UltraWinTabControl
     /// <summary>One tab: its header text and its page.</summary>
     public class UltraTab
     {
+        /// <summary>タブの見出し</summary>
         public string Text { get; set; }
 
+        /// <summary>タブのページ</summary>
         public UltraTabPageControl TabPage { get; set; }
     }
 
@@ -30,20 +32,25 @@ namespace Infragistics.Win.UltraWinTabControl
     {
         private const int HeaderHeight = 22;
 
+        /// <summary>コンストラクタ</summary>
         public UltraTabControl()
         {
             Tabs = new List<UltraTab>();
             SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true);
         }
 
+        /// <summary>タブの一覧</summary>
         public List<UltraTab> Tabs { get; private set; }
 
+        /// <summary>すべてのタブで共有するコントロールのページ</summary>
         public UltraTabSharedControlsPage SharedControlsPage { get; set; }
 
+        /// <summary>初期化を始めます。</summary>
         public void BeginInit()
         {
         }
 
+        /// <summary>初期化を終え、最初のタブのページを表示します。</summary>
         public void EndInit()
         {
             if (SharedControlsPage != null)
@@ -58,6 +65,7 @@ namespace Infragistics.Win.UltraWinTabControl
             Invalidate();
         }
 
+        /// <summary>タブの見出しとページの枠を描きます。</summary>
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);

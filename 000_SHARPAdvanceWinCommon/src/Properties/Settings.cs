@@ -9,6 +9,7 @@ namespace SHARP.Advance.Win.Common.Properties
     {
         private static readonly Settings defaultInstance = (Settings)Synchronized(new Settings());
 
+        /// <summary>既定の設定</summary>
         public static Settings Default
         {
             get { return defaultInstance; }
