@@ -129,6 +129,51 @@ namespace SHARP.Advance.Win.Tests
             Assert.Equal("<p>お知らせ</p>", ((string)TestEnvironment.Scalar("SELECT PART_DOC FROM DT_PARTS WHERE SITE_ID = 7 AND PARTS_ID = 1")).Trim());
         }
 
+        [Fact]
+        public void PartsInquiryWithABlankStockDisplayIsStoredAsNull()
+        {
+            TestEnvironment.FreshDatabase();
+            string site = TestEnvironment.CopySite("shop");
+            File.WriteAllText(Path.Combine(site, "tmp", "www", "cgi-bin", "ask", "ask_parts.cgi"), "1\t1\t\t1\tName\t\tT\t\t\t\t1\t1\r\n");
+
+            new B0210(TestEnvironment.SysPath, SiteId, "create", "shop", "/cgi-bin", TextConverter()).Run();
+
+            Assert.Equal(DBNull.Value, TestEnvironment.Scalar("SELECT PARTS_STOCK_DISP FROM DT_PARTS_INQUIRY WHERE SITE_ID = 7 AND MAIN_ARTICLE_DISP = 1"));
+        }
+
+        [Fact]
+        public void ItemIdCheckFindsTheItemsOfTheSitesItemFile()
+        {
+            string site = TestEnvironment.CopySite("shop");
+            string[] fields = new string[77];
+            for (int i = 0; i < fields.Length; i++)
+            {
+                fields[i] = i == 0 ? "A001" : i == 38 || i == 40 || i == 42 || i == 73 ? "0" : "";
+            }
+            File.WriteAllText(Path.Combine(site, "tmp", "dt_item.dat"), string.Join("\t", fields) + "\r\n");
+            B0213 converter = TextConverter();
+
+            converter.InitResolutionItemIdCheck(SiteId, "shop", "/cgi-bin", converter);
+
+            Assert.True(converter.ResolutionItemIdCheck("A001"));
+            Assert.False(converter.ResolutionItemIdCheck("B002"));
+        }
+
+        [Fact]
+        public void FailedModuleInsertIsRolledBackSoARetryWritesTheModules()
+        {
+            TestEnvironment.FreshDatabase();
+            TestEnvironment.CopySite("shop");
+            // The database refuses the second module's row, after the first one was written in the same batch.
+            TestEnvironment.Execute("CREATE TRIGGER refuse BEFORE INSERT ON DT_MODULE WHEN NEW.MODULE_ID = 2 BEGIN SELECT RAISE(ABORT, 'refused'); END");
+            Assert.Throws<SystemException>(() => new B0212(TestEnvironment.SysPath, SiteId, "create", "shop", "/cgi-bin", TextConverter()).Run());
+
+            TestEnvironment.Execute("DROP TRIGGER refuse");
+            new B0212(TestEnvironment.SysPath, SiteId, "create", "shop", "/cgi-bin", TextConverter()).Run();
+
+            Assert.Equal(2L, TestEnvironment.Count("DT_MODULE", SiteId));
+        }
+
         [Theory]
         [InlineData("$_CONFIG_site_version = '1.60.9';", true)]
         [InlineData("$_CONFIG_site_version = '1.60.10';", false)]

@@ -370,6 +370,11 @@ namespace SHARP.Advance.Win.SiteCreated
 				{
 					sr.Close();
 				}
+				// The stock file opened last is still open when reading it failed.
+				if ( fReader != null )
+				{
+					fReader.Close();
+				}
 			}
 			lock ( this )
 			{

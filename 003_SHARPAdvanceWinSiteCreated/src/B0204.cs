@@ -284,8 +284,8 @@ namespace SHARP.Advance.Win.SiteCreated
 						log.Error("商品レビューマスタ読み込み処理でエラー(I/Oエラー)");
 						log.Debug("読み込みファイル：" + SITE_PASS
 							+ this.SiteFolderName + B0102.TMP_PASS
-							+ B0102.WWW_PASS + this.CgiPass + FILE_PASS_ITEM_REVIEW + this.CategoryId
-							+ @"\" + this.GroupId + FILE_PASS_ITEM_REVIEW_NAME + ITEM_REVIEW_EXTENSION);
+							+ B0102.WWW_PASS + this.CgiPass + FILE_PASS_ITEM_REVIEW + this.CategoryIdStr
+							+ @"\" + this.GroupIdStr + FILE_PASS_ITEM_REVIEW_NAME + ITEM_REVIEW_EXTENSION);
 						log.Debug(e.ToString());
 					}
 					throw new AdvanceException("商品レビューマスタ読み込み処理でエラーが発生しました(I/Oエラー)。",e);
@@ -357,8 +357,8 @@ namespace SHARP.Advance.Win.SiteCreated
 				log.Debug("商品レビューマスタファイルが在りませんでした。");
 				log.Debug("読み込みファイル：" + SITE_PASS + this.SiteFolderName
 						+ B0102.TMP_PASS
-						+ B0102.WWW_PASS + this.CgiPass + FILE_PASS_ITEM_REVIEW + this.CategoryId
-						+ @"\" + this.GroupId + FILE_PASS_ITEM_REVIEW_NAME + ITEM_REVIEW_EXTENSION);
+						+ B0102.WWW_PASS + this.CgiPass + FILE_PASS_ITEM_REVIEW + this.CategoryIdStr
+						+ @"\" + this.GroupIdStr + FILE_PASS_ITEM_REVIEW_NAME + ITEM_REVIEW_EXTENSION);
 			}
 
     }//***** Runメソッドここまで *****
@@ -464,14 +464,13 @@ namespace SHARP.Advance.Win.SiteCreated
 			int counter = 0;
 			bool returnVal = true;
 			
-			// The sort applies only to DefaultView; the loop below reads Rows in the order they
-			// were added from the file, so it counts runs of adjacent rows that share a product
-			// ID.
+			// The loop reads the rows through the sorted DefaultView, so all rows of one product
+			// ID form one run wherever they stand in the file.
 			itemReviewDataTable.DefaultView.Sort = COLUMN_CMD_BASIC_ID;
 
-			for (int i = 0; i < itemReviewDataTable.Rows.Count; i++)
+			for (int i = 0; i < itemReviewDataTable.DefaultView.Count; i++)
 			{
-				cmdBasicId = itemReviewDataTable.Rows[i][COLUMN_CMD_BASIC_ID].ToString();
+				cmdBasicId = itemReviewDataTable.DefaultView[i][COLUMN_CMD_BASIC_ID].ToString();
 
 				if (beCheck.Equals(cmdBasicId))
 				{
@@ -483,9 +482,9 @@ namespace SHARP.Advance.Win.SiteCreated
 					counter = 0;
 				}
 
-				// The counter is 0 on the first row of a run, so a run fails on its 52nd row. For
-				// example, 51 rows in a row for one product pass, and 52 fail.
-				if (counter > 50)
+				// The counter is 0 on the first row of a run, so a run fails on its 51st row. For
+				// example, 50 rows for one product pass, and 51 fail.
+				if (counter >= 50)
 				{
 					returnVal = false;
 					break;

@@ -222,10 +222,9 @@ namespace SHARP.Advance.Win.SiteCreated
 						}
 
 						// 在庫表示・社告表示の入力チェック
-						if( ! this.textConverter.ResolutionInputDispCheck(Int32.Parse(mstDatas[2]), Int32.Parse(mstDatas[3])) ){
-							// Fields 2 and 3 are parsed here before the blank checks further down,
-							// so an empty stock or notice field throws FormatException at this
-							// point and never reaches the DBNull branches.
+						if( ! this.textConverter.ResolutionInputDispCheck(mstDatas[2].Equals("") ? 0 : Int32.Parse(mstDatas[2]), mstDatas[3].Equals("") ? 0 : Int32.Parse(mstDatas[3])) ){
+							// An empty stock or notice field counts as 0 (not shown) here and is
+							// stored as NULL by the branches further down.
 							log.Error("お問い合わせパーツマスタファイル入力チェック処理でエラー");
 							log.Error("入力タイプが正しくありません。");
 							log.Debug("読み込みデータ：" + mstData);

@@ -526,6 +526,7 @@ namespace SHARP.Advance.Win.SiteCreated
 					}
 					catch(AdvanceException ae)
 					{					
+						AdvanceDataAcccessUtil.Rollback();
 						lock(this)
 						{
 							log.Error("モジュールマスタDB書き込み処理でエラー(更新エラー)");

@@ -464,6 +464,9 @@ namespace SHARP.Advance.Win.SiteCreated
         {
             DAO.B0201ItemDataAccess itemDataAccess = new DAO.B0201ItemDataAccess(siteId, siteFolderName, cgiPass, textConverter);
 
+            // 商品データの解析
+            itemDataAccess.MasterAnalysis();
+
             ItemDataTable = itemDataAccess.ItemDataTable;
         }
 
@@ -475,7 +478,7 @@ namespace SHARP.Advance.Win.SiteCreated
             // Single quotes are doubled so the ID stays inside the filter literal, and a null ID
             // is searched as an empty string.
             string dataTablepassString = DAO.B0201ItemDataAccess.COLUMN_CMD_BASIC_ID + " = '" + (itemId ?? string.Empty).Replace("'", "''") + "'";
-            DataRow[] itemCategoryDataRow = ItemCategoryDataTable.Select(dataTablepassString);
+            DataRow[] itemCategoryDataRow = ItemDataTable.Select(dataTablepassString);
 
             log.Debug("ResolutionItemIdCheck ヒット数:" + itemCategoryDataRow.Length);
             // Like the category check, this needs exactly one matching row.

@@ -142,9 +142,9 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
                     // ファイルの読み込み
                     StreamReader streamReader = new StreamReader(fs, System.Text.Encoding.GetEncoding(932));
                     // ストリームの内容をすべて読み込む
-                    string readData= streamReader.ReadToEnd();
+                    buff = streamReader.ReadToEnd();
                     // TABで分ける
-                    data = readData.Split('\t');
+                    data = buff.Split('\t');
                     // カラム数が崩れているかをチェック
                     if (data.Length != COLUMNS_NUMBER)
                     {

@@ -93,10 +93,10 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
 					StreamReader r = new StreamReader(filestream,Encoding.GetEncoding(932));
 					// The whole file is read as one string, so it holds a single record. Tabs
 					// separate the five fields across the entire content.
-					string st = r.ReadToEnd();
+					line = r.ReadToEnd();
 
 					//タブで分割
-					string[] column = st.Split('\t');
+					string[] column = line.Split('\t');
 					//カラム数が一緒かどうかチェック
 					if (column.Length != COLUMNS_NUMBER)
 					{

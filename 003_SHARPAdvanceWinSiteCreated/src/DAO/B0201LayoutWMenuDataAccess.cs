@@ -90,9 +90,9 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
 
 					// The file is read in one piece, so line breaks stay inside the fields; a tab
 					// inside the free content would add a field and fail the count check.
-					string dateLong = sr.ReadToEnd();
+					line = sr.ReadToEnd();
 
-					temp = dateLong.Split('\t');
+					temp = line.Split('\t');
 					
 					if(temp.Length != COLUMNS_NUMBER)
 					{
@@ -101,8 +101,6 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
 						{
 							log.Error("レイアウトパーツパーツ横メニューファイル情報データファイル読み込み処理でエラー");
 							log.Debug("カラム数が正しくありません。");
-							// line is never assigned in this method, so the logged data here and
-							// in the catch blocks is always empty.
 							log.Debug("読み込みデータ："+line);
 						}
 

@@ -298,6 +298,7 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
 					}
 					catch (AdvanceException e)
 					{
+						dau.Rollback();
 						lock (this)
 						{
 							log.Error("blog情報DB書き込み処理でエラー(更新エラー)");
@@ -358,6 +359,7 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
 			}
 			catch (AdvanceException e)
 			{
+				dau.Rollback();
 				lock (this)
 				{
 					log.Error("blog情報DB書き込み処理でエラー(更新エラー２)");
@@ -372,8 +374,8 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
 			}
 			catch (AdvanceException e)
 			{
-				// The transaction is rolled back only when the commit fails, so the default row is
-				// not left half-written.
+				// A failed commit rolls the transaction back, as a failed insert does above, so
+				// the default row is not left half-written.
 				dau.Rollback();
 				lock (this)
 				{

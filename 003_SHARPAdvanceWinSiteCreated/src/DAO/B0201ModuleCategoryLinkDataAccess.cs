@@ -270,14 +270,14 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
                     }
                     catch (AdvanceException e)
                     {
+                        // A failed insert rolls back the current batch; earlier batches are
+                        // already committed.
+                        db.Rollback();
                         lock (this)
                         {
                             log.Error("カテゴリリンクモジュール設定情報DB書き込み処理でエラー(更新エラー)");
                             log.Debug(e.ToString());
                         }
-                        // A failed insert throws without rolling back here, leaving the open
-                        // transaction to AdvanceDataAcccessUtil; earlier batches are already
-                        // committed.
                         throw new SystemException("カテゴリリンクモジュール設定情報DB書き込み処理でエラーが発生しました(更新エラー)。", e);
                     }
                     roopCnt1++;

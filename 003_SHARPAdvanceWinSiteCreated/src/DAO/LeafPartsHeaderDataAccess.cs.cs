@@ -93,7 +93,6 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
             string readData = String.Empty;
             string[] splitLine = null;
             StreamReader streamReader;
-            string wkLine;
             DataRow newRow;
 
             try
@@ -109,10 +108,10 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
 
                     // The file is read in one go rather than line by line. That is why a line
                     // break inside the data is not treated as a record separator.
-                    wkLine = streamReader.ReadToEnd();
+                    readData = streamReader.ReadToEnd();
 
                     //タブで分割
-                    splitLine = wkLine.Split('\t');
+                    splitLine = readData.Split('\t');
 
                     //カラム数チェック
                     if(splitLine.Length != COLUMNS_NUMBER)
