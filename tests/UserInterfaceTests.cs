@@ -92,6 +92,31 @@ namespace SHARP.Advance.Win.Tests
         }
 
         [Fact]
+        public void SaveThatFailsKeepsTheEditAndTheFormOpenUntilASaveWorks()
+        {
+            answers["Q005"] = DialogResult.Yes;
+            using (S0602 form = new S0602())
+            {
+                form.Show();
+                Find<TextBox>(form, "txbKeyword2").Text = "sale";
+                // The job can't be recorded, so the save fails and is rolled back.
+                TestEnvironment.Execute("ALTER TABLE DT_JOB_SCHEDULE RENAME TO JOB_SCHEDULE_AWAY");
+                Find<Button>(form, "btnSettingSave").PerformClick();
+                form.Close();
+
+                Assert.Equal(new[] { "E999", "Q005", "E999" }, shown);
+                Assert.True(form.Visible);
+                Assert.Equal(DBNull.Value, TestEnvironment.Scalar("SELECT KEYWORD2 FROM DT_PAGE WHERE SITE_ID = 7 AND PAGE_ID = 1"));
+
+                TestEnvironment.Execute("ALTER TABLE JOB_SCHEDULE_AWAY RENAME TO DT_JOB_SCHEDULE");
+                form.Close();
+
+                Assert.False(form.Visible);
+                Assert.Equal("sale", TestEnvironment.Scalar("SELECT KEYWORD2 FROM DT_PAGE WHERE SITE_ID = 7 AND PAGE_ID = 1"));
+            }
+        }
+
+        [Fact]
         public void LoadLayoutInfoReadsTheSitesLayoutRow()
         {
             TestEnvironment.Execute("INSERT INTO DT_LAYOUT (SITE_ID, WHOLE_DISP_POSI, PAGE_BLANK_LEFT, WHOLE_WIDTH_VALUE, LINK_CHAR_BKCOLOR) VALUES (7, 'C', 10, 760, '#FFFF00')");

@@ -150,6 +150,8 @@ namespace SHARP.Advance.Win.UserInterface
             }
             catch (Exception ex)
             {
+                // A save that throws keeps the form open, so the edits are not lost.
+                e.Cancel = true;
                 log.Error(ex);
                 msgBox = new AdvanceMessageBox();
                 msgBox.ShowUnKnownError();
@@ -223,8 +225,6 @@ namespace SHARP.Advance.Win.UserInterface
             // closing still prompts.
             if (IsValidData())
             {
-                //保存に成功したら編集中のフラグを降らす。
-                AdvanceProperties.IsEditedSubForm = false;
                 // テーブル作成
                 DataTable dt = S0602Logic.GetPageDataTable();
 
@@ -258,6 +258,8 @@ namespace SHARP.Advance.Win.UserInterface
                 JobSchedule jb = new JobSchedule();
                 jb.Schedule("S0602",util);
 
+                //保存に成功したら編集中のフラグを降らす。
+                AdvanceProperties.IsEditedSubForm = false;
                 AdvanceMessageBox msgBox = new AdvanceMessageBox();
                 msgBox.Show(MESSAGE_ID_I001);
                 return true;
