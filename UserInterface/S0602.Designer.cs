@@ -32,18 +32,18 @@ namespace SHARP.Advance.Win.UserInterface
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(S0602));
             this.ultraTabPageControl1 = new Infragistics.Win.UltraWinTabControl.UltraTabPageControl();
             this.ckbAutoSetting = new System.Windows.Forms.CheckBox();
-            this.label2 = new System.Windows.Forms.Label();
+            this.lblPageOutLine = new System.Windows.Forms.Label();
             this.txbPageOutLine = new System.Windows.Forms.TextBox();
-            this.label12 = new System.Windows.Forms.Label();
-            this.label11 = new System.Windows.Forms.Label();
-            this.label10 = new System.Windows.Forms.Label();
-            this.label9 = new System.Windows.Forms.Label();
-            this.label8 = new System.Windows.Forms.Label();
-            this.label7 = new System.Windows.Forms.Label();
-            this.label6 = new System.Windows.Forms.Label();
-            this.label5 = new System.Windows.Forms.Label();
-            this.label4 = new System.Windows.Forms.Label();
-            this.label3 = new System.Windows.Forms.Label();
+            this.lblKeyword10 = new System.Windows.Forms.Label();
+            this.lblKeyword9 = new System.Windows.Forms.Label();
+            this.lblKeyword8 = new System.Windows.Forms.Label();
+            this.lblKeyword7 = new System.Windows.Forms.Label();
+            this.lblKeyword6 = new System.Windows.Forms.Label();
+            this.lblKeyword5 = new System.Windows.Forms.Label();
+            this.lblKeyword4 = new System.Windows.Forms.Label();
+            this.lblKeyword3 = new System.Windows.Forms.Label();
+            this.lblKeyword2 = new System.Windows.Forms.Label();
+            this.lblKeyword1 = new System.Windows.Forms.Label();
             this.txbKeyword10 = new System.Windows.Forms.TextBox();
             this.txbKeyword9 = new System.Windows.Forms.TextBox();
             this.txbKeyword8 = new System.Windows.Forms.TextBox();
@@ -54,8 +54,8 @@ namespace SHARP.Advance.Win.UserInterface
             this.txbKeyword3 = new System.Windows.Forms.TextBox();
             this.txbKeyword2 = new System.Windows.Forms.TextBox();
             this.txbKeyword1 = new System.Windows.Forms.TextBox();
-            this.label13 = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lblPageMetaInfo = new System.Windows.Forms.Label();
+            this.lblTitle = new System.Windows.Forms.Label();
             this.txbTitle = new System.Windows.Forms.TextBox();
             this.btnSettingSave = new System.Windows.Forms.Button();
             this.ultraTabControl1 = new Infragistics.Win.UltraWinTabControl.UltraTabControl();
@@ -69,18 +69,18 @@ namespace SHARP.Advance.Win.UserInterface
             // ultraTabPageControl1
             // 
             this.ultraTabPageControl1.Controls.Add(this.ckbAutoSetting);
-            this.ultraTabPageControl1.Controls.Add(this.label2);
+            this.ultraTabPageControl1.Controls.Add(this.lblPageOutLine);
             this.ultraTabPageControl1.Controls.Add(this.txbPageOutLine);
-            this.ultraTabPageControl1.Controls.Add(this.label12);
-            this.ultraTabPageControl1.Controls.Add(this.label11);
-            this.ultraTabPageControl1.Controls.Add(this.label10);
-            this.ultraTabPageControl1.Controls.Add(this.label9);
-            this.ultraTabPageControl1.Controls.Add(this.label8);
-            this.ultraTabPageControl1.Controls.Add(this.label7);
-            this.ultraTabPageControl1.Controls.Add(this.label6);
-            this.ultraTabPageControl1.Controls.Add(this.label5);
-            this.ultraTabPageControl1.Controls.Add(this.label4);
-            this.ultraTabPageControl1.Controls.Add(this.label3);
+            this.ultraTabPageControl1.Controls.Add(this.lblKeyword10);
+            this.ultraTabPageControl1.Controls.Add(this.lblKeyword9);
+            this.ultraTabPageControl1.Controls.Add(this.lblKeyword8);
+            this.ultraTabPageControl1.Controls.Add(this.lblKeyword7);
+            this.ultraTabPageControl1.Controls.Add(this.lblKeyword6);
+            this.ultraTabPageControl1.Controls.Add(this.lblKeyword5);
+            this.ultraTabPageControl1.Controls.Add(this.lblKeyword4);
+            this.ultraTabPageControl1.Controls.Add(this.lblKeyword3);
+            this.ultraTabPageControl1.Controls.Add(this.lblKeyword2);
+            this.ultraTabPageControl1.Controls.Add(this.lblKeyword1);
             this.ultraTabPageControl1.Controls.Add(this.txbKeyword10);
             this.ultraTabPageControl1.Controls.Add(this.txbKeyword9);
             this.ultraTabPageControl1.Controls.Add(this.txbKeyword8);
@@ -91,8 +91,8 @@ namespace SHARP.Advance.Win.UserInterface
             this.ultraTabPageControl1.Controls.Add(this.txbKeyword3);
             this.ultraTabPageControl1.Controls.Add(this.txbKeyword2);
             this.ultraTabPageControl1.Controls.Add(this.txbKeyword1);
-            this.ultraTabPageControl1.Controls.Add(this.label13);
-            this.ultraTabPageControl1.Controls.Add(this.label1);
+            this.ultraTabPageControl1.Controls.Add(this.lblPageMetaInfo);
+            this.ultraTabPageControl1.Controls.Add(this.lblTitle);
             this.ultraTabPageControl1.Controls.Add(this.txbTitle);
             this.ultraTabPageControl1.Location = new System.Drawing.Point(1, 23);
             this.ultraTabPageControl1.Name = "ultraTabPageControl1";
@@ -108,17 +108,17 @@ namespace SHARP.Advance.Win.UserInterface
             this.ckbAutoSetting.TabIndex = 1;
             this.ckbAutoSetting.Text = "自動設定する（サイトの情報と同じ）";
             this.ckbAutoSetting.UseVisualStyleBackColor = false;
-            this.ckbAutoSetting.CheckedChanged += new System.EventHandler(this.chbAutoSetting_CheckedChanged);
+            this.ckbAutoSetting.CheckedChanged += new System.EventHandler(this.ckbAutoSetting_CheckedChanged);
             // 
-            // label2
+            // lblPageOutLine
             // 
-            this.label2.AutoSize = true;
-            this.label2.BackColor = System.Drawing.Color.Transparent;
-            this.label2.Location = new System.Drawing.Point(28, 74);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(80, 14);
-            this.label2.TabIndex = 4;
-            this.label2.Text = "ページの概要";
+            this.lblPageOutLine.AutoSize = true;
+            this.lblPageOutLine.BackColor = System.Drawing.Color.Transparent;
+            this.lblPageOutLine.Location = new System.Drawing.Point(28, 74);
+            this.lblPageOutLine.Name = "lblPageOutLine";
+            this.lblPageOutLine.Size = new System.Drawing.Size(80, 14);
+            this.lblPageOutLine.TabIndex = 4;
+            this.lblPageOutLine.Text = "ページの概要";
             // 
             // txbPageOutLine
             // 
@@ -130,105 +130,105 @@ namespace SHARP.Advance.Win.UserInterface
             this.txbPageOutLine.TabIndex = 5;
             this.txbPageOutLine.TextChanged += new System.EventHandler(this.SettingValueChanged);
             // 
-            // label12
+            // lblKeyword10
             // 
-            this.label12.AutoSize = true;
-            this.label12.BackColor = System.Drawing.Color.Transparent;
-            this.label12.Location = new System.Drawing.Point(28, 442);
-            this.label12.Name = "label12";
-            this.label12.Size = new System.Drawing.Size(81, 14);
-            this.label12.TabIndex = 24;
-            this.label12.Text = "キーワード１０";
+            this.lblKeyword10.AutoSize = true;
+            this.lblKeyword10.BackColor = System.Drawing.Color.Transparent;
+            this.lblKeyword10.Location = new System.Drawing.Point(28, 442);
+            this.lblKeyword10.Name = "lblKeyword10";
+            this.lblKeyword10.Size = new System.Drawing.Size(81, 14);
+            this.lblKeyword10.TabIndex = 24;
+            this.lblKeyword10.Text = "キーワード１０";
             // 
-            // label11
+            // lblKeyword9
             // 
-            this.label11.AutoSize = true;
-            this.label11.BackColor = System.Drawing.Color.Transparent;
-            this.label11.Location = new System.Drawing.Point(28, 415);
-            this.label11.Name = "label11";
-            this.label11.Size = new System.Drawing.Size(71, 14);
-            this.label11.TabIndex = 22;
-            this.label11.Text = "キーワード９";
+            this.lblKeyword9.AutoSize = true;
+            this.lblKeyword9.BackColor = System.Drawing.Color.Transparent;
+            this.lblKeyword9.Location = new System.Drawing.Point(28, 415);
+            this.lblKeyword9.Name = "lblKeyword9";
+            this.lblKeyword9.Size = new System.Drawing.Size(71, 14);
+            this.lblKeyword9.TabIndex = 22;
+            this.lblKeyword9.Text = "キーワード９";
             // 
-            // label10
+            // lblKeyword8
             // 
-            this.label10.AutoSize = true;
-            this.label10.BackColor = System.Drawing.Color.Transparent;
-            this.label10.Location = new System.Drawing.Point(28, 388);
-            this.label10.Name = "label10";
-            this.label10.Size = new System.Drawing.Size(71, 14);
-            this.label10.TabIndex = 20;
-            this.label10.Text = "キーワード８";
+            this.lblKeyword8.AutoSize = true;
+            this.lblKeyword8.BackColor = System.Drawing.Color.Transparent;
+            this.lblKeyword8.Location = new System.Drawing.Point(28, 388);
+            this.lblKeyword8.Name = "lblKeyword8";
+            this.lblKeyword8.Size = new System.Drawing.Size(71, 14);
+            this.lblKeyword8.TabIndex = 20;
+            this.lblKeyword8.Text = "キーワード８";
             // 
-            // label9
+            // lblKeyword7
             // 
-            this.label9.AutoSize = true;
-            this.label9.BackColor = System.Drawing.Color.Transparent;
-            this.label9.Location = new System.Drawing.Point(28, 361);
-            this.label9.Name = "label9";
-            this.label9.Size = new System.Drawing.Size(71, 14);
-            this.label9.TabIndex = 18;
-            this.label9.Text = "キーワード７";
+            this.lblKeyword7.AutoSize = true;
+            this.lblKeyword7.BackColor = System.Drawing.Color.Transparent;
+            this.lblKeyword7.Location = new System.Drawing.Point(28, 361);
+            this.lblKeyword7.Name = "lblKeyword7";
+            this.lblKeyword7.Size = new System.Drawing.Size(71, 14);
+            this.lblKeyword7.TabIndex = 18;
+            this.lblKeyword7.Text = "キーワード７";
             // 
-            // label8
+            // lblKeyword6
             // 
-            this.label8.AutoSize = true;
-            this.label8.BackColor = System.Drawing.Color.Transparent;
-            this.label8.Location = new System.Drawing.Point(28, 334);
-            this.label8.Name = "label8";
-            this.label8.Size = new System.Drawing.Size(71, 14);
-            this.label8.TabIndex = 16;
-            this.label8.Text = "キーワード６";
+            this.lblKeyword6.AutoSize = true;
+            this.lblKeyword6.BackColor = System.Drawing.Color.Transparent;
+            this.lblKeyword6.Location = new System.Drawing.Point(28, 334);
+            this.lblKeyword6.Name = "lblKeyword6";
+            this.lblKeyword6.Size = new System.Drawing.Size(71, 14);
+            this.lblKeyword6.TabIndex = 16;
+            this.lblKeyword6.Text = "キーワード６";
             // 
-            // label7
+            // lblKeyword5
             // 
-            this.label7.AutoSize = true;
-            this.label7.BackColor = System.Drawing.Color.Transparent;
-            this.label7.Location = new System.Drawing.Point(28, 307);
-            this.label7.Name = "label7";
-            this.label7.Size = new System.Drawing.Size(71, 14);
-            this.label7.TabIndex = 14;
-            this.label7.Text = "キーワード５";
+            this.lblKeyword5.AutoSize = true;
+            this.lblKeyword5.BackColor = System.Drawing.Color.Transparent;
+            this.lblKeyword5.Location = new System.Drawing.Point(28, 307);
+            this.lblKeyword5.Name = "lblKeyword5";
+            this.lblKeyword5.Size = new System.Drawing.Size(71, 14);
+            this.lblKeyword5.TabIndex = 14;
+            this.lblKeyword5.Text = "キーワード５";
             // 
-            // label6
+            // lblKeyword4
             // 
-            this.label6.AutoSize = true;
-            this.label6.BackColor = System.Drawing.Color.Transparent;
-            this.label6.Location = new System.Drawing.Point(28, 280);
-            this.label6.Name = "label6";
-            this.label6.Size = new System.Drawing.Size(71, 14);
-            this.label6.TabIndex = 12;
-            this.label6.Text = "キーワード４";
+            this.lblKeyword4.AutoSize = true;
+            this.lblKeyword4.BackColor = System.Drawing.Color.Transparent;
+            this.lblKeyword4.Location = new System.Drawing.Point(28, 280);
+            this.lblKeyword4.Name = "lblKeyword4";
+            this.lblKeyword4.Size = new System.Drawing.Size(71, 14);
+            this.lblKeyword4.TabIndex = 12;
+            this.lblKeyword4.Text = "キーワード４";
             // 
-            // label5
+            // lblKeyword3
             // 
-            this.label5.AutoSize = true;
-            this.label5.BackColor = System.Drawing.Color.Transparent;
-            this.label5.Location = new System.Drawing.Point(28, 253);
-            this.label5.Name = "label5";
-            this.label5.Size = new System.Drawing.Size(71, 14);
-            this.label5.TabIndex = 10;
-            this.label5.Text = "キーワード３";
+            this.lblKeyword3.AutoSize = true;
+            this.lblKeyword3.BackColor = System.Drawing.Color.Transparent;
+            this.lblKeyword3.Location = new System.Drawing.Point(28, 253);
+            this.lblKeyword3.Name = "lblKeyword3";
+            this.lblKeyword3.Size = new System.Drawing.Size(71, 14);
+            this.lblKeyword3.TabIndex = 10;
+            this.lblKeyword3.Text = "キーワード３";
             // 
-            // label4
+            // lblKeyword2
             // 
-            this.label4.AutoSize = true;
-            this.label4.BackColor = System.Drawing.Color.Transparent;
-            this.label4.Location = new System.Drawing.Point(28, 226);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(71, 14);
-            this.label4.TabIndex = 8;
-            this.label4.Text = "キーワード２";
+            this.lblKeyword2.AutoSize = true;
+            this.lblKeyword2.BackColor = System.Drawing.Color.Transparent;
+            this.lblKeyword2.Location = new System.Drawing.Point(28, 226);
+            this.lblKeyword2.Name = "lblKeyword2";
+            this.lblKeyword2.Size = new System.Drawing.Size(71, 14);
+            this.lblKeyword2.TabIndex = 8;
+            this.lblKeyword2.Text = "キーワード２";
             // 
-            // label3
+            // lblKeyword1
             // 
-            this.label3.AutoSize = true;
-            this.label3.BackColor = System.Drawing.Color.Transparent;
-            this.label3.Location = new System.Drawing.Point(28, 199);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(71, 14);
-            this.label3.TabIndex = 6;
-            this.label3.Text = "キーワード１";
+            this.lblKeyword1.AutoSize = true;
+            this.lblKeyword1.BackColor = System.Drawing.Color.Transparent;
+            this.lblKeyword1.Location = new System.Drawing.Point(28, 199);
+            this.lblKeyword1.Name = "lblKeyword1";
+            this.lblKeyword1.Size = new System.Drawing.Size(71, 14);
+            this.lblKeyword1.TabIndex = 6;
+            this.lblKeyword1.Text = "キーワード１";
             // 
             // txbKeyword10
             // 
@@ -320,25 +320,25 @@ namespace SHARP.Advance.Win.UserInterface
             this.txbKeyword1.TabIndex = 7;
             this.txbKeyword1.TextChanged += new System.EventHandler(this.SettingValueChanged);
             // 
-            // label13
+            // lblPageMetaInfo
             // 
-            this.label13.AutoSize = true;
-            this.label13.BackColor = System.Drawing.Color.Transparent;
-            this.label13.Location = new System.Drawing.Point(28, 20);
-            this.label13.Name = "label13";
-            this.label13.Size = new System.Drawing.Size(100, 14);
-            this.label13.TabIndex = 0;
-            this.label13.Text = "ページのメタ情報";
+            this.lblPageMetaInfo.AutoSize = true;
+            this.lblPageMetaInfo.BackColor = System.Drawing.Color.Transparent;
+            this.lblPageMetaInfo.Location = new System.Drawing.Point(28, 20);
+            this.lblPageMetaInfo.Name = "lblPageMetaInfo";
+            this.lblPageMetaInfo.Size = new System.Drawing.Size(100, 14);
+            this.lblPageMetaInfo.TabIndex = 0;
+            this.lblPageMetaInfo.Text = "ページのメタ情報";
             // 
-            // label1
+            // lblTitle
             // 
-            this.label1.AutoSize = true;
-            this.label1.BackColor = System.Drawing.Color.Transparent;
-            this.label1.Location = new System.Drawing.Point(28, 47);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(48, 14);
-            this.label1.TabIndex = 2;
-            this.label1.Text = "タイトル";
+            this.lblTitle.AutoSize = true;
+            this.lblTitle.BackColor = System.Drawing.Color.Transparent;
+            this.lblTitle.Location = new System.Drawing.Point(28, 47);
+            this.lblTitle.Name = "lblTitle";
+            this.lblTitle.Size = new System.Drawing.Size(48, 14);
+            this.lblTitle.TabIndex = 2;
+            this.lblTitle.Text = "タイトル";
             // 
             // txbTitle
             // 
@@ -422,18 +422,18 @@ namespace SHARP.Advance.Win.UserInterface
         private Infragistics.Win.UltraWinTabControl.UltraTabPageControl ultraTabPageControl1;
         private System.Windows.Forms.CheckBox ckbAutoSetting;
         private System.Windows.Forms.Button btnSettingSave;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label lblPageOutLine;
         private System.Windows.Forms.TextBox txbPageOutLine;
-        private System.Windows.Forms.Label label12;
-        private System.Windows.Forms.Label label11;
-        private System.Windows.Forms.Label label10;
-        private System.Windows.Forms.Label label9;
-        private System.Windows.Forms.Label label8;
-        private System.Windows.Forms.Label label7;
-        private System.Windows.Forms.Label label6;
-        private System.Windows.Forms.Label label5;
-        private System.Windows.Forms.Label label4;
-        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label lblKeyword10;
+        private System.Windows.Forms.Label lblKeyword9;
+        private System.Windows.Forms.Label lblKeyword8;
+        private System.Windows.Forms.Label lblKeyword7;
+        private System.Windows.Forms.Label lblKeyword6;
+        private System.Windows.Forms.Label lblKeyword5;
+        private System.Windows.Forms.Label lblKeyword4;
+        private System.Windows.Forms.Label lblKeyword3;
+        private System.Windows.Forms.Label lblKeyword2;
+        private System.Windows.Forms.Label lblKeyword1;
         private System.Windows.Forms.TextBox txbKeyword10;
         private System.Windows.Forms.TextBox txbKeyword9;
         private System.Windows.Forms.TextBox txbKeyword8;
@@ -444,8 +444,8 @@ namespace SHARP.Advance.Win.UserInterface
         private System.Windows.Forms.TextBox txbKeyword3;
         private System.Windows.Forms.TextBox txbKeyword2;
         private System.Windows.Forms.TextBox txbKeyword1;
-        private System.Windows.Forms.Label label13;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lblPageMetaInfo;
+        private System.Windows.Forms.Label lblTitle;
         private System.Windows.Forms.TextBox txbTitle;
         private SHARP.Advance.Win.UserControls.SimpleComment simpleComment1;
     }

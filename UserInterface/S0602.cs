@@ -182,7 +182,7 @@ namespace SHARP.Advance.Win.UserInterface
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void chbAutoSetting_CheckedChanged(object sender, EventArgs e)
+        private void ckbAutoSetting_CheckedChanged(object sender, EventArgs e)
         {
             try
             {
@@ -280,63 +280,63 @@ namespace SHARP.Advance.Win.UserInterface
             // auto-setting.
             if (AdvanceUtil.IsValidMasterData(txbTitle.Text,true) == false)
             {
-                ErrorSetTypeB(txbTitle, label1);
+                ErrorSetTypeB(txbTitle, lblTitle);
                 return false;
             }
             // The outline is the only multiline box and the only field checked with false.
             if (AdvanceUtil.IsValidMasterData(txbPageOutLine.Text,false) == false)
             {
-                ErrorSetTypeB(txbPageOutLine, label2);
+                ErrorSetTypeB(txbPageOutLine, lblPageOutLine);
                 return false;
             }
             if (AdvanceUtil.IsValidMasterData(txbKeyword1.Text,true) == false)
             {
-                ErrorSetTypeB(txbKeyword1, label3);
+                ErrorSetTypeB(txbKeyword1, lblKeyword1);
                 return false;
             }
             if (AdvanceUtil.IsValidMasterData(txbKeyword2.Text, true) == false)
             {
-                ErrorSetTypeB(txbKeyword2, label4);
+                ErrorSetTypeB(txbKeyword2, lblKeyword2);
                 return false;
             }
             if (AdvanceUtil.IsValidMasterData(txbKeyword3.Text, true) == false)
             {
-                ErrorSetTypeB(txbKeyword3, label5);
+                ErrorSetTypeB(txbKeyword3, lblKeyword3);
                 return false;
             }
             if (AdvanceUtil.IsValidMasterData(txbKeyword4.Text, true) == false)
             {
-                ErrorSetTypeB(txbKeyword4, label6);
+                ErrorSetTypeB(txbKeyword4, lblKeyword4);
                 return false;
             }
             if (AdvanceUtil.IsValidMasterData(txbKeyword5.Text, true) == false)
             {
-                ErrorSetTypeB(txbKeyword5, label7);
+                ErrorSetTypeB(txbKeyword5, lblKeyword5);
                 return false;
             }
             if (AdvanceUtil.IsValidMasterData(txbKeyword6.Text, true) == false)
             {
-                ErrorSetTypeB(txbKeyword6, label8);
+                ErrorSetTypeB(txbKeyword6, lblKeyword6);
                 return false;
             }
             if (AdvanceUtil.IsValidMasterData(txbKeyword7.Text, true) == false)
             {
-                ErrorSetTypeB(txbKeyword7, label9);
+                ErrorSetTypeB(txbKeyword7, lblKeyword7);
                 return false;
             }
             if (AdvanceUtil.IsValidMasterData(txbKeyword8.Text, true) == false)
             {
-                ErrorSetTypeB(txbKeyword8, label10);
+                ErrorSetTypeB(txbKeyword8, lblKeyword8);
                 return false;
             }
             if (AdvanceUtil.IsValidMasterData(txbKeyword9.Text, true) == false)
             {
-                ErrorSetTypeB(txbKeyword9, label11);
+                ErrorSetTypeB(txbKeyword9, lblKeyword9);
                 return false;
             }
             if (AdvanceUtil.IsValidMasterData(txbKeyword10.Text, true) == false)
             {
-                ErrorSetTypeB(txbKeyword10, label12);
+                ErrorSetTypeB(txbKeyword10, lblKeyword10);
                 return false;
             }
             // The comma check covers only the ten keywords, never the title or outline, and it is
@@ -345,52 +345,52 @@ namespace SHARP.Advance.Win.UserInterface
             {
                 if (AdvanceUtil.IsValidDocumentaryForm(txbKeyword1.Text) == false)
                 {
-                    ErrorSetTypeA(txbKeyword1, label3);
+                    ErrorSetTypeA(txbKeyword1, lblKeyword1);
                     return false;
                 }
                 if (AdvanceUtil.IsValidDocumentaryForm(txbKeyword2.Text) == false)
                 {
-                    ErrorSetTypeA(txbKeyword2, label4);
+                    ErrorSetTypeA(txbKeyword2, lblKeyword2);
                     return false;
                 }
                 if (AdvanceUtil.IsValidDocumentaryForm(txbKeyword3.Text) == false)
                 {
-                    ErrorSetTypeA(txbKeyword3, label5);
+                    ErrorSetTypeA(txbKeyword3, lblKeyword3);
                     return false;
                 }
                 if (AdvanceUtil.IsValidDocumentaryForm(txbKeyword4.Text) == false)
                 {
-                    ErrorSetTypeA(txbKeyword4, label6);
+                    ErrorSetTypeA(txbKeyword4, lblKeyword4);
                     return false;
                 }
                 if (AdvanceUtil.IsValidDocumentaryForm(txbKeyword5.Text) == false)
                 {
-                    ErrorSetTypeA(txbKeyword5, label7);
+                    ErrorSetTypeA(txbKeyword5, lblKeyword5);
                     return false;
                 }
                 if (AdvanceUtil.IsValidDocumentaryForm(txbKeyword6.Text) == false)
                 {
-                    ErrorSetTypeA(txbKeyword6, label8);
+                    ErrorSetTypeA(txbKeyword6, lblKeyword6);
                     return false;
                 }
                 if (AdvanceUtil.IsValidDocumentaryForm(txbKeyword7.Text) == false)
                 {
-                    ErrorSetTypeA(txbKeyword7, label9);
+                    ErrorSetTypeA(txbKeyword7, lblKeyword7);
                     return false;
                 }
                 if (AdvanceUtil.IsValidDocumentaryForm(txbKeyword8.Text) == false)
                 {
-                    ErrorSetTypeA(txbKeyword8, label10);
+                    ErrorSetTypeA(txbKeyword8, lblKeyword8);
                     return false;
                 }
                 if (AdvanceUtil.IsValidDocumentaryForm(txbKeyword9.Text) == false)
                 {
-                    ErrorSetTypeA(txbKeyword9, label11);
+                    ErrorSetTypeA(txbKeyword9, lblKeyword9);
                     return false;
                 }
                 if (AdvanceUtil.IsValidDocumentaryForm(txbKeyword10.Text) == false)
                 {
-                    ErrorSetTypeA(txbKeyword10, label12);
+                    ErrorSetTypeA(txbKeyword10, lblKeyword10);
                     return false;
                 }
                 return true;

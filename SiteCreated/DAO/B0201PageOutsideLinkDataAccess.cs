@@ -13,7 +13,7 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
     /// </summary>
     internal class B0201PageOutsideLinkDataAccess : B0201BaseClass
     {
-        private DataTable PageItemSaleDataTable = new DataTable();
+        private DataTable PageOutsideLinkDataTable = new DataTable();
         protected static int COLUMNS_NUMBER = 3;
 		
         public static string FILE_NAME = "\\dt_page_outside_link";
@@ -42,10 +42,10 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
         /// </summary>
         public void SetUpTabDataTable()
         {
-            PageItemSaleDataTable.Columns.Add(COLUMN_SITE_ID, typeof(int));
-            PageItemSaleDataTable.Columns.Add(COLUMN_PAGE_ID, typeof(int));
-            PageItemSaleDataTable.Columns.Add(COLUMN_LINK_AHEAD, typeof(string));
-            PageItemSaleDataTable.Columns.Add(COLUMN_WINDOW_OPR, typeof(bool));
+            PageOutsideLinkDataTable.Columns.Add(COLUMN_SITE_ID, typeof(int));
+            PageOutsideLinkDataTable.Columns.Add(COLUMN_PAGE_ID, typeof(int));
+            PageOutsideLinkDataTable.Columns.Add(COLUMN_LINK_AHEAD, typeof(string));
+            PageOutsideLinkDataTable.Columns.Add(COLUMN_WINDOW_OPR, typeof(bool));
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
         {
             FileStream fileStream = null;
             string readText = string.Empty;
-            string[] itemSaleInformation;
+            string[] outsideLinkInformation;
             StreamReader sr = null;
 
             try
@@ -84,12 +84,12 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
                 while((readText = sr.ReadLine()) != null)
                 {
                     lock (this) { }
-                    itemSaleInformation = readText.Split('\t');
+                    outsideLinkInformation = readText.Split('\t');
 
                     // Each line must split into exactly three tab-separated fields. An empty line
                     // gives one field and a trailing tab gives four. Both are rejected, and that
                     // stops the whole import.
-                    if (itemSaleInformation.Length != COLUMNS_NUMBER)
+                    if (outsideLinkInformation.Length != COLUMNS_NUMBER)
                     {
                         lock (this)
                         {
@@ -101,24 +101,24 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
                         throw new AdvanceException("外部リンク情報データファイル読み込み処理でエラーが発生しました。カラム数が正しくありません。");
                     }
 
-                    DataRow pageItemSaleDataRow = PageItemSaleDataTable.NewRow();
-                    pageItemSaleDataRow[COLUMN_SITE_ID] = this.SiteId;
+                    DataRow pageOutsideLinkDataRow = PageOutsideLinkDataTable.NewRow();
+                    pageOutsideLinkDataRow[COLUMN_SITE_ID] = this.SiteId;
                     // An empty page number is stored as DBNull instead of being parsed.
-                    if (itemSaleInformation[0].Equals(""))
+                    if (outsideLinkInformation[0].Equals(""))
                     {
-                        pageItemSaleDataRow[B0201PageItemSaleDataAccess.COLUMN_PAGE_ID] = DBNull.Value;
+                        pageOutsideLinkDataRow[COLUMN_PAGE_ID] = DBNull.Value;
                     }
                     else
                     {
                         // A non-numeric value throws FormatException and a value outside the int
                         // range throws OverflowException. Both are caught below and rethrown as
                         // AdvanceException.
-                        pageItemSaleDataRow[COLUMN_PAGE_ID] = int.Parse(itemSaleInformation[0]);
+                        pageOutsideLinkDataRow[COLUMN_PAGE_ID] = int.Parse(outsideLinkInformation[0]);
                     }
-                    pageItemSaleDataRow[COLUMN_LINK_AHEAD] = textConverter.TextConvert(itemSaleInformation[1]);
-                    pageItemSaleDataRow[COLUMN_WINDOW_OPR] = textConverter.ConvBoolean(itemSaleInformation[2]);
+                    pageOutsideLinkDataRow[COLUMN_LINK_AHEAD] = textConverter.TextConvert(outsideLinkInformation[1]);
+                    pageOutsideLinkDataRow[COLUMN_WINDOW_OPR] = textConverter.ConvBoolean(outsideLinkInformation[2]);
 
-                    PageItemSaleDataTable.Rows.Add(pageItemSaleDataRow);
+                    PageOutsideLinkDataTable.Rows.Add(pageOutsideLinkDataRow);
                 }
             }
             catch (System.IO.IOException exIoException)
@@ -199,8 +199,8 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
             // Number of transactions, rounded up. For example, 25,000 rows give 2 full batches
             // plus a rest of 5,000, so 3 transactions. With zero rows, the loop never runs and no
             // transaction is opened.
-            int rest = (PageItemSaleDataTable.Rows.Count) % LIMIT_RECODE_NUMBER;
-            int loopCnt = (PageItemSaleDataTable.Rows.Count) / LIMIT_RECODE_NUMBER;
+            int rest = (PageOutsideLinkDataTable.Rows.Count) % LIMIT_RECODE_NUMBER;
+            int loopCnt = (PageOutsideLinkDataTable.Rows.Count) / LIMIT_RECODE_NUMBER;
             if (rest > 0)
             {
                 loopCnt++;
@@ -213,22 +213,22 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
                 {
                     // Only the last batch can be short. It stops at the final row instead of
                     // running to LIMIT_RECODE_NUMBER.
-                    if ((loopCntCnt * LIMIT_RECODE_NUMBER + cnt) >= PageItemSaleDataTable.Rows.Count)
+                    if ((loopCntCnt * LIMIT_RECODE_NUMBER + cnt) >= PageOutsideLinkDataTable.Rows.Count)
                     {
                         break;
                     }
                     rowCnt = loopCntCnt * LIMIT_RECODE_NUMBER + cnt;
 
-                    DataRow pageItemSaleDataRow = PageItemSaleDataTable.Rows[rowCnt];
+                    DataRow pageOutsideLinkDataRow = PageOutsideLinkDataTable.Rows[rowCnt];
                     // OLE DB binds "?" placeholders by position, so the parameters must be added
                     // in the same order as the column list in comText.
                     OleDbCommand comInsert = new OleDbCommand(comText);
 
                     // パラメータ指定
-                    comInsert.Parameters.Add(new OleDbParameter("SITE_ID", pageItemSaleDataRow[COLUMN_SITE_ID]));
-                    comInsert.Parameters.Add(new OleDbParameter("PAGE_ID", pageItemSaleDataRow[COLUMN_PAGE_ID]));
-                    comInsert.Parameters.Add(new OleDbParameter("LINK_AHEAD", pageItemSaleDataRow[COLUMN_LINK_AHEAD]));
-                    comInsert.Parameters.Add(new OleDbParameter("WINDOW_OPR", pageItemSaleDataRow[COLUMN_WINDOW_OPR]));
+                    comInsert.Parameters.Add(new OleDbParameter("SITE_ID", pageOutsideLinkDataRow[COLUMN_SITE_ID]));
+                    comInsert.Parameters.Add(new OleDbParameter("PAGE_ID", pageOutsideLinkDataRow[COLUMN_PAGE_ID]));
+                    comInsert.Parameters.Add(new OleDbParameter("LINK_AHEAD", pageOutsideLinkDataRow[COLUMN_LINK_AHEAD]));
+                    comInsert.Parameters.Add(new OleDbParameter("WINDOW_OPR", pageOutsideLinkDataRow[COLUMN_WINDOW_OPR]));
 
                     //更新実行
                     try

@@ -100,15 +100,15 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
 						}
 
 						// サーバ情報テーブルのデータを生成
-						DataRow orderRow		= ServerDataTable.NewRow();
+						DataRow serverRow		= ServerDataTable.NewRow();
 						// The site ID comes from the constructor, not the file, so every row
 						// updates the same DT_SERVER record and the last line read wins.
-						orderRow[COLUMN_SITE_ID]			= SiteId;
-						orderRow[COLUMN_SSL_USE]			= textConverter.ConvBoolean(arrBuf[0]); 
-						orderRow[COLUMN_MAIL_ADDRESS]		= textConverter.TextConvert(arrBuf[1]);
+						serverRow[COLUMN_SITE_ID]			= SiteId;
+						serverRow[COLUMN_SSL_USE]			= textConverter.ConvBoolean(arrBuf[0]); 
+						serverRow[COLUMN_MAIL_ADDRESS]		= textConverter.TextConvert(arrBuf[1]);
 
 						//作成したレコードをテーブルへ追加
-						ServerDataTable.Rows.Add(orderRow);
+						ServerDataTable.Rows.Add(serverRow);
 					}
 
 				}
