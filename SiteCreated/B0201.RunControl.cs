@@ -217,7 +217,6 @@ namespace SHARP.Advance.Win.SiteCreated
             // Runs on the async worker's thread when a task ends. Each finished task adds one unit
             // to progress and frees one running slot.
             this.threadNumber--;
-            bool flg = false;
             // Scanning stops at the first task still flagged as running, so finished tasks after
             // it are not checked in this call.
             for (int ii = 0; ii < taskList.Count; ii++)
@@ -304,7 +303,6 @@ namespace SHARP.Advance.Win.SiteCreated
 
                 if (taskList[ii].FlgRun == true)
                 {
-                    flg = true;
                     break;
                 }
             }

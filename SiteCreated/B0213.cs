@@ -151,12 +151,10 @@ namespace SHARP.Advance.Win.SiteCreated
         /// </summary>
         public String CRConvert(String targetText)
         {
-            String conText = targetText;
-
             // The second Replace runs on the result of the first, so the order matters. "a\n\r\nb"
             // becomes "a\r\nb", and "a\r\n\rb" becomes "a\r\nb". A plain "\n" or "\r" on its own
             // is left as it is.
-            conText = targetText.Replace("\n\r\n", "\r\n");
+            String conText = targetText.Replace("\n\r\n", "\r\n");
             conText = conText.Replace("\r\n\r", "\r\n");
 
             return conText;
@@ -193,14 +191,10 @@ namespace SHARP.Advance.Win.SiteCreated
         /// </summary>
         public string ReturnConvert(string targetText)
         {
-            String conText = targetText;
-
             // String.Replace scans left to right without overlapping matches, so each pair of
             // newlines collapses only once. Three newlines in a row become two, not one. Four
             // become two.
-            conText = targetText.Replace(Environment.NewLine + Environment.NewLine, Environment.NewLine);
-
-            return conText;
+            return targetText.Replace(Environment.NewLine + Environment.NewLine, Environment.NewLine);
         }
 
         /// <summary>

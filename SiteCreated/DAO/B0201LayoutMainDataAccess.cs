@@ -78,7 +78,6 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
 		{
 			FileStream filestream = null;
 			string line = string.Empty;
-			StreamReader reader = null;
 
 			try
 			{
@@ -87,9 +86,7 @@ namespace SHARP.Advance.Win.SiteCreated.DAO
 				{
 					// The path matches the one tested by File.Exists above.
 					filestream = new FileStream(SITE_PASS + SiteFolderName + TMP_PASS + FILE_NAME + DAT_EXTENSION, FileMode.Open);
-					reader = new StreamReader(filestream);
-					// Code page 932 is Shift-JIS. This reader is the one that actually consumes
-					// the file.
+					// Code page 932 is Shift-JIS.
 					StreamReader r = new StreamReader(filestream,Encoding.GetEncoding(932));
 					// The whole file is read as one string, so it holds a single record. Tabs
 					// separate the five fields across the entire content.
